@@ -14,7 +14,7 @@ namespace djembe
     public partial class MainPage : PhoneApplicationPage
     {
         /// <summary>
-        /// Each sound keeps one reusable instance; taps call Play on that instance rather than
+        /// Each sound keeps one reusable instance; taps call Stop and Play on that instance rather than
         /// creating a new one.
         /// </summary>
         SoundEffect middle;
@@ -40,12 +40,16 @@ namespace djembe
             middlebottomPlaying = middlebottom.CreateInstance();
             side = SoundEffect.FromStream(TitleStream3);
             sidePlaying = side.CreateInstance();
+            TitleStream.Dispose();
+            TitleStream2.Dispose();
+            TitleStream3.Dispose();
            
         }
 
         private void middletop_Tap(object sender, GestureEventArgs e)
         {
            
+            middletopPlaying.Stop();
             middletopPlaying.Play();
         }
 
@@ -55,16 +59,19 @@ namespace djembe
         private void right_Tap(object sender, GestureEventArgs e)
         {
           
+            sidePlaying.Stop();
             sidePlaying.Play();
         }
 
         private void left_Tap(object sender, GestureEventArgs e)
         {
+            sidePlaying.Stop();
             sidePlaying.Play();
         }
 
         private void middledown_Tap(object sender, GestureEventArgs e)
         {
+            middlebottomPlaying.Stop();
             middlebottomPlaying.Play();
         }
 

@@ -16,7 +16,7 @@ namespace djembe.Tests
         static readonly string Folder = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../src/bin/Debug/net10.0"));
         static readonly string Wave = Path.Combine(Path.GetTempPath(), "djembe-test.wav");
 
-        static string Run(string input)
+        static string Run(string input, params string[] taps)
         {
             File.WriteAllText(Wave + ".conf", "[wave]\nfile = " + Wave + "\n");
             ProcessStartInfo start = new ProcessStartInfo("dotnet", "WindowsPhone.dll djembe.dll");
@@ -28,6 +28,11 @@ namespace djembe.Tests
             using (Process phone = Process.Start(start))
             {
                 phone.StandardInput.Write(input);
+                foreach (string tap in taps)
+                {
+                    Thread.Sleep(tap == taps[0] ? 1500 : 100);
+                    phone.StandardInput.WriteLine("tap " + tap);
+                }
                 Thread.Sleep(1500);
                 phone.StandardInput.Close();
                 string output = phone.StandardOutput.ReadToEnd();
@@ -37,10 +42,10 @@ namespace djembe.Tests
             }
         }
 
-        static string RunFresh(string input)
+        static string RunFresh(string input, params string[] taps)
         {
             File.Delete(Path.Combine(Folder, "ApplicationSettings.xml"));
-            return Run(input);
+            return Run(input, taps);
         }
 
         // The span of frames that sound in the recording, in seconds.
@@ -81,6 +86,13 @@ namespace djembe.Tests
         {
             RunFresh("ok\ntap " + name + "\n");
             Assert.Equal(seconds, Heard(), 2);
+        }
+
+        [Fact]
+        public void Tap_WhileItsSoundPlays_PlaysItAgain()
+        {
+            RunFresh("ok\n", "left", "right");
+            Assert.True(Heard() > 0.35);
         }
 
         [Fact]

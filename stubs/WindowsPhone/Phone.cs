@@ -43,7 +43,7 @@ namespace Microsoft.Phone.Controls
             }
             catch (Exception exception)
             {
-                NavigationFailedEventArgs e = new NavigationFailedEventArgs(exception);
+                NavigationFailedEventArgs e = new NavigationFailedEventArgs();
                 if (NavigationFailed != null) NavigationFailed(this, e);
                 Console.Error.WriteLine("Navigation to " + page + " failed: " + exception.GetBaseException());
                 Environment.Exit(1);
@@ -82,8 +82,6 @@ namespace Microsoft.Phone.Shell
         public IdleDetectionMode UserIdleDetectionMode { get; set; }
         public event EventHandler<LaunchingEventArgs> Launching;
         public event EventHandler<ClosingEventArgs> Closing;
-        public event EventHandler<ActivatedEventArgs> Activated;
-        public event EventHandler<DeactivatedEventArgs> Deactivated;
 
         public PhoneApplicationService()
         {

@@ -165,12 +165,6 @@ namespace System.Windows.Navigation
 
     public class NavigationFailedEventArgs : EventArgs
     {
-        public Exception Exception { get; private set; }
-
-        internal NavigationFailedEventArgs(Exception exception)
-        {
-            Exception = exception;
-        }
     }
 }
 
