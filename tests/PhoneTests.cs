@@ -28,10 +28,10 @@ namespace djembe.Tests
             using (Process phone = Process.Start(start))
             {
                 phone.StandardInput.Write(input);
-                foreach (string tap in taps)
+                for (int i = 0; i < taps.Length; i++)
                 {
-                    Thread.Sleep(tap == taps[0] ? 1500 : 100);
-                    phone.StandardInput.WriteLine("tap " + tap);
+                    Thread.Sleep(i == 0 ? 1500 : 100);
+                    phone.StandardInput.WriteLine("tap " + taps[i]);
                 }
                 Thread.Sleep(1500);
                 phone.StandardInput.Close();
