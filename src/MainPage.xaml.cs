@@ -17,7 +17,7 @@ namespace djembe
         /// Each sound keeps one reusable instance; taps call Stop and Play on that instance rather than
         /// creating a new one.
         /// </summary>
-        SoundEffect middle;
+        SoundEffect middletop;
         SoundEffectInstance middletopPlaying;
         SoundEffect middlebottom;
         SoundEffectInstance middlebottomPlaying;
@@ -34,8 +34,8 @@ namespace djembe
 
             // The mapping is 1.wav to the top of the centre, 2.wav to the bottom and 3.wav to both
             // sides.
-            middle = SoundEffect.FromStream(TitleStream);
-            middletopPlaying = middle.CreateInstance();
+            middletop = SoundEffect.FromStream(TitleStream);
+            middletopPlaying = middletop.CreateInstance();
             middlebottom = SoundEffect.FromStream(TitleStream2);
             middlebottomPlaying = middlebottom.CreateInstance();
             side = SoundEffect.FromStream(TitleStream3);
